@@ -1,0 +1,39 @@
+using UnityGameFramework.Runtime;
+
+namespace Callanor
+{
+    public class LoadingForm : UGuiForm
+    {
+
+        /// <summary>
+        /// The callback stored under "SetProgress" must have exactly this delegate type; any other
+        /// type makes the cast below throw.
+        /// </summary>
+        public delegate void DFuncSetProgress(float Progress, string statue);
+
+        /// <summary>
+        /// The lookup key comes from nameof, so renaming this method also renames the key. When
+        /// nothing is stored under that key, the call does nothing.
+        /// </summary>
+        public void SetProgress(float progress, string statue)
+        {
+            //设置游戏进度条为xx，内容xx
+            if (m_saveFunctions.TryGetValue(nameof(SetProgress), out var save))
+            {
+                ((DFuncSetProgress)save).Invoke(progress, statue);
+            }
+        }
+
+        /// <summary>
+        /// The stored callback must be a parameterless System.Action, or the cast throws.
+        /// </summary>
+        public void Reset()
+        {
+            //重置进度条为0
+            if (m_saveFunctions.TryGetValue(nameof(Reset), out var save))
+            {
+                ((System.Action)save).Invoke();
+            }
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using GameFramework.Event;
+
+namespace Callanor
+{
+    /// <summary>
+    /// Static entry points that let Lua scripts reach GameData.Event without holding an instance.
+    /// Each call passes its arguments through unchanged.
+    /// </summary>
+    public class LuaCallStatic
+    {
+
+        /// <summary>
+        /// 添加事件监听
+        /// </summary>
+        /// <param name="id"></param>
+        /// <param name="handler"></param>
+        public static void AddEvent(int id, EventHandler<GameEventArgs> handler)
+        {
+            GameData.Event.AddEvent(id, handler);
+        }
+
+        /// <summary>
+        /// 移除事件监听
+        /// </summary>
+        /// <param name="id"></param>
+        /// <param name="handler"></param>
+        public static void RemoveEvent(int id, EventHandler<GameEventArgs> handler)
+        {
+            // Removal matches by delegate, so handler must equal the one given to AddEvent for the
+            // subscription to be dropped.
+            GameData.Event.RemoveEvent(id, handler);
+        }
+
+        /// <summary>
+        /// 触发事件
+        /// </summary>
+        /// <param name="id"></param>
+        /// <param name="sender"></param>
+        /// <param name="userData"></param>
+        public static void FireEvent(int id, object sender, object userData)
+        {
+            GameData.Event.FireEvent(id, sender, userData);
+        }
+    }
+}
