@@ -1,5 +1,5 @@
 using System;
-using GameFramework.Utility.Json;
+using static GameFramework.Utility.Json;
 using LitJson;
 
 namespace Callanor

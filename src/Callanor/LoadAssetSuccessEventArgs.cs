@@ -8,6 +8,17 @@ namespace Callanor
     public sealed class LoadAssetSuccessEventArgs : GameEventArgs
     {
         /// <summary>
+        /// 初始化加载资源成功事件的新实例。
+        /// </summary>
+        public LoadAssetSuccessEventArgs()
+        {
+            AssetName = null;
+            Duration = 0f;
+            Asset = null;
+            UserData = null;
+        }
+
+        /// <summary>
         /// 获取加载资源成功事件编号。
         /// </summary>
         public static int EventId

@@ -9,6 +9,18 @@ namespace Callanor
     public sealed class LoadSpriteFailureEventArgs : GameEventArgs
     {
         /// <summary>
+        /// 初始化资源失败事件的新实例。
+        /// </summary>
+        public LoadSpriteFailureEventArgs()
+        {
+            SpriteName = null;
+            AtlasName = null;
+            Status = LoadResourceStatus.Unknown;
+            Message = null;
+            UserData = null;
+        }
+
+        /// <summary>
         /// 获取加载纹理失败事件编号。
         /// </summary>
         public static int EventId

@@ -10,6 +10,18 @@ namespace Callanor
     public sealed class LoadSpriteSuccessEventArgs : GameEventArgs
     {
         /// <summary>
+        /// 初始化资源成功事件的新实例。
+        /// </summary>
+        public LoadSpriteSuccessEventArgs()
+        {
+            SpriteName = null;
+            AtlasName = null;
+            Duration = 0f;
+            Sprite = null;
+            UserData = null;
+        }
+
+        /// <summary>
         /// 获取加载纹理成功事件编号。
         /// </summary>
         public static int EventId

@@ -1,9 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
 using UnityGameFramework.Runtime;
 
 namespace Callanor
 {
     public class LoadingForm : UGuiForm
     {
+        [SerializeField]
+        private Text mDescriptionText;
+
+        [SerializeField]
+        private Image mProgressSlider;
 
         /// <summary>
         /// The callback stored under "SetProgress" must have exactly this delegate type; any other
@@ -13,7 +20,9 @@ namespace Callanor
 
         /// <summary>
         /// The lookup key comes from nameof, so renaming this method also renames the key. When
-        /// nothing is stored under that key, the call does nothing.
+        /// nothing is stored under that key, the bar and the text are set here.
+        /// Progress goes straight to Image.fillAmount, which Unity clamps to 0..1. For example, 0.5
+        /// shows the bar half filled.
         /// </summary>
         public void SetProgress(float progress, string statue)
         {
@@ -21,6 +30,11 @@ namespace Callanor
             if (m_saveFunctions.TryGetValue(nameof(SetProgress), out var save))
             {
                 ((DFuncSetProgress)save).Invoke(progress, statue);
+            }
+            else
+            {
+                mProgressSlider.fillAmount = progress;
+                mDescriptionText.text = statue;
             }
         }
 
@@ -33,6 +47,11 @@ namespace Callanor
             if (m_saveFunctions.TryGetValue(nameof(Reset), out var save))
             {
                 ((System.Action)save).Invoke();
+            }
+            else
+            {
+                mProgressSlider.fillAmount = 0;
+                mDescriptionText.text = "";
             }
         }
     }

@@ -4,7 +4,7 @@ using GameFramework.Event;
 namespace Callanor
 {
     /// <summary>
-    /// Static entry points that let Lua scripts reach GameData.Event without holding an instance.
+    /// Static entry points that let Lua scripts reach Game.Event without holding an instance.
     /// Each call passes its arguments through unchanged.
     /// </summary>
     public class LuaCallStatic
@@ -17,7 +17,7 @@ namespace Callanor
         /// <param name="handler"></param>
         public static void AddEvent(int id, EventHandler<GameEventArgs> handler)
         {
-            GameData.Event.AddEvent(id, handler);
+            Game.Event.Subscribe(id, handler);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace Callanor
         {
             // Removal matches by delegate, so handler must equal the one given to AddEvent for the
             // subscription to be dropped.
-            GameData.Event.RemoveEvent(id, handler);
+            Game.Event.Unsubscribe(id, handler);
         }
 
         /// <summary>
@@ -40,7 +40,9 @@ namespace Callanor
         /// <param name="userData"></param>
         public static void FireEvent(int id, object sender, object userData)
         {
-            GameData.Event.FireEvent(id, sender, userData);
+            // userData is wrapped in a LuaSendEventArgs built from id. sender is passed on
+            // unchanged.
+            Game.Event.Fire(sender, LuaSendEventArgs.Create(id, userData));
         }
     }
 }

@@ -222,7 +222,15 @@ namespace Callanor
 
         public void Fire(int EventId, System.Object UserData)
         {
-            
+            // A copy is walked, so a handler may subscribe or unsubscribe while being called.
+            List<Action<System.Object>> handlers = null;
+            if (eventPool.TryGetValue(EventId, out handlers))
+            {
+                foreach (Action<System.Object> handler in handlers.ToArray())
+                {
+                    handler(UserData);
+                }
+            }
         }
 
         /// <summary>

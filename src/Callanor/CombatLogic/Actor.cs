@@ -208,9 +208,12 @@ namespace Callanor.CombatLogic
             }
         }
 
+        /// <summary>
+        /// True once no fighting army has a living fighter, even before Update removes them.
+        /// </summary>
         public bool BeDefeated()
         {
-            return (mBattleArmies.Count == 0);
+            return mBattleArmies.TrueForAll(army => army.GetCurrentLeader() == null);
         }
 
         public List<Army> GetBattleArmyArray()

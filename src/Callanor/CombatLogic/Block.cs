@@ -55,6 +55,11 @@ namespace Callanor.CombatLogic
             return mPos;
         }
 
+        public bool LoadFinished()
+        {
+            return mEntity.IsLoaded();
+        }
+
         public void OnEntityCreate()
         {
             mEntity.SetName(String.Format("{0}_{1}", Row, Col));

@@ -1,7 +1,7 @@
 using System;
 using GameFramework;
 using UnityEngine;
-using EEntity = CEntity;
+using EEntity = Callanor.CEntity;
 
 namespace Callanor.CombatLogic
 {

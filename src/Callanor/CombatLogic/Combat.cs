@@ -134,7 +134,7 @@ namespace Callanor.CombatLogic
             mPlayer = new Actor(this);
             mPlayer.Init(playerData);
             mEnemy = new Actor(this);
-            mEnemy.Init(playerData);
+            mEnemy.Init(LuaData.List<LuaTable>(actors, 2));
             mState = CombatState.Loading;
         }
 

@@ -127,10 +127,11 @@ namespace Callanor.CombatLogic
             mFighterPos = mEntity.GetPosition(false);
             mFighterPosDirty = false;
             mTarget = null;
-            // HP is restored before the states are entered, so IsDead is false when Walk starts.
+            // HP is restored before the states are entered. The fighter waits in Idle until its
+            // first Update, when both sides stand ready, and then walks.
             mHP = GetMaxHP();
             _createFighterStates();
-            ChangeState(FighterState.Walk);
+            ChangeState(FighterState.Idle);
             mEntity.SetNavActive(true);
         }
 
@@ -330,9 +331,15 @@ namespace Callanor.CombatLogic
             {
                 return;
             }
+            // Positions move every frame, so the cached one is read again once per frame.
+            mFighterPosDirty = true;
             if (null != mState)
             {
                 mState.Update();
+            }
+            if (null != mBullet)
+            {
+                mBullet.Update();
             }
         }
 
@@ -410,6 +417,7 @@ namespace Callanor.CombatLogic
 
             public override void Update()
             {
+                mFighter.ChangeState(FighterState.Walk);
             }
         }
 
@@ -530,8 +538,34 @@ namespace Callanor.CombatLogic
             {
             }
 
+            /// <summary>
+            /// One attack every 1 / GetAttackSpeed() seconds: a ranged fighter's bullet hits on
+            /// landing, a melee hit lands at once.
+            /// </summary>
             public override void Update()
             {
+                if (!mFighter.FindTarget())
+                {
+                    mFighter.ChangeState(FighterState.Walk);
+                    return;
+                }
+                mCD -= Time.deltaTime;
+                if (mCD > 0)
+                {
+                    return;
+                }
+                mCD = 1f / mFighter.GetAttackSpeed();
+                mFighter.mEntity.StopMove();
+                mFighter.mEntity.LookAt(mFighter.mTarget.mEntity);
+                mFighter.mEntity.PlayAnim("Attack", 0f);
+                if (mFighter.IsRangeAttack())
+                {
+                    mFighter.mBullet.Start(mFighter.mTarget, OnHurt);
+                }
+                else
+                {
+                    OnHurt();
+                }
             }
 
             /// <summary>

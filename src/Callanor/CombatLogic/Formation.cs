@@ -83,6 +83,13 @@ namespace Callanor.CombatLogic
 
         public bool LoadFinished()
         {
+            foreach (var block in mBlock)
+            {
+                if (!block.LoadFinished())
+                {
+                    return false;
+                }
+            }
             return true;
         }
 
