@@ -5,7 +5,7 @@ namespace Callanor
 {
     /// <summary>
     /// Static entry points that let Lua scripts reach Game.Event without holding an instance.
-    /// Each call passes its arguments through unchanged.
+    /// FireEvent wraps its payload in a LuaSendEventArgs; the others pass their arguments on.
     /// </summary>
     public class LuaCallStatic
     {

@@ -231,8 +231,6 @@ namespace AnimationInstancing
             if (data != null)
             {
                 data.frameIndex.Add(_isValid(aniIndex) ? curFrame : 0f);
-                data.preFrameIndex.Add(preAniFrame);
-                data.transitionProgress.Add(transitionProgress);
             }
         }
 

@@ -24,8 +24,6 @@ namespace AnimationInstancing
         public class InstanceData
         {
             public List<float> frameIndex = new List<float>();
-            public List<float> preFrameIndex = new List<float>();
-            public List<float> transitionProgress = new List<float>();
         }
 
         public class CharactorMPBData

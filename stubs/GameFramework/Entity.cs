@@ -263,6 +263,12 @@ namespace UnityGameFramework.Runtime
             }
 
             mLoading.Remove(request.Id);
+            if (!(asset is GameObject))
+            {
+                Log.Error("Entity asset '{0}' is not a GameObject.", assetName);
+                return;
+            }
+
             Entity entity = TakeHidden(request);
             bool reused = entity != null;
             if (!reused)

@@ -49,8 +49,8 @@ namespace UnityGameFramework.Runtime
 {
     /// <summary>
     /// LoadAsset answers in the Update of a later frame (higher priority first): success with the
-    /// asset from UnityEngine.Assets and the unscaled time waited; NotExist when the table has no
-    /// such path; TypeError when the asset is not of the asked type.
+    /// asset from UnityEngine.Assets (null when the host stored null) and the unscaled time waited;
+    /// NotExist when the table has no such path; TypeError when the asset is not of the asked type.
     /// </summary>
     public sealed class ResourceComponent : GameFrameworkComponent
     {
@@ -110,11 +110,11 @@ namespace UnityGameFramework.Runtime
         private static void Answer(LoadRequest request)
         {
             UnityEngine.Object asset = Assets.Get(request.AssetName);
-            if (asset == null)
+            if (!Assets.Contains(request.AssetName))
             {
                 Fail(request, LoadResourceStatus.NotExist, Utility.Text.Format("Can not load asset '{0}': it is not in the asset table.", request.AssetName));
             }
-            else if (request.AssetType != null && !request.AssetType.IsInstanceOfType(asset))
+            else if (asset != null && request.AssetType != null && !request.AssetType.IsInstanceOfType(asset))
             {
                 Fail(request, LoadResourceStatus.TypeError, Utility.Text.Format("Can not load asset '{0}': it is a '{1}', not a '{2}'.", request.AssetName, asset.GetType().FullName, request.AssetType.FullName));
             }

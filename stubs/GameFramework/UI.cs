@@ -252,6 +252,12 @@ namespace UnityGameFramework.Runtime
                 return;
             }
 
+            if (!(asset is GameObject))
+            {
+                Log.Error("UI form asset '{0}' is not a GameObject.", assetName);
+                return;
+            }
+
             List<UIForm> free;
             if (!mFree.TryGetValue(request.AssetName, out free))
             {

@@ -98,8 +98,6 @@ namespace XLua
             mWraps.Remove(type);
         }
 
-        // ---- the current call's stack, read and written by LuaDLL.Lua ----
-
         internal List<DynValue> Stack
         {
             get { return mFrames.Peek(); }
@@ -131,8 +129,6 @@ namespace XLua
             }
         }
 
-        // ---- the API the generated wraps call ----
-
         public object FastGetCSObj(IntPtr L, int index)
         {
             DynValue v = At(index);
@@ -141,13 +137,7 @@ namespace XLua
 
         public object GetObject(IntPtr L, int index, Type type)
         {
-            DynValue v = At(index) ?? DynValue.Nil;
-            object result;
-            if (!TryToCs(v, type, out result) && !v.IsNil())
-            {
-                throw new InvalidCastException("cannot convert Lua " + v.Type + " to " + type);
-            }
-            return result;
+            return _checked(At(index) ?? DynValue.Nil, type);
         }
 
         public void Get<T>(IntPtr L, int index, out T value)
@@ -189,8 +179,6 @@ namespace XLua
                 field.SetValue(target, field.GetValue(obj));
             }
         }
-
-        // ---- C# to Lua ----
 
         internal DynValue ToLua(object o)
         {
@@ -235,8 +223,6 @@ namespace XLua
             return d.ToString("G14", CultureInfo.InvariantCulture);
         }
 
-        // ---- Lua to C# ----
-
         internal object ToCs(DynValue v, Type type)
         {
             object result;
@@ -246,6 +232,17 @@ namespace XLua
                 result = Activator.CreateInstance(type);
             }
             return result;
+        }
+
+        // Like ToCs, but a value that does not convert raises an error instead of giving the default.
+        private object _checked(DynValue v, Type type)
+        {
+            object result;
+            if (!TryToCs(v, type, out result) && !v.IsNil())
+            {
+                throw new InvalidCastException("cannot convert Lua " + v.Type + " to " + type);
+            }
+            return result ?? ToCs(v, type);
         }
 
         internal object ToObject(DynValue v)
@@ -423,9 +420,9 @@ namespace XLua
             {
                 return Script.Call(function, values);
             }
-            catch (InterpreterException e)
+            catch (Exception e) when (!(e is LuaException))
             {
-                throw new LuaException(e.DecoratedMessage ?? e.Message, e);
+                throw LuaException.From(e);
             }
         }
 
@@ -438,8 +435,6 @@ namespace XLua
         {
             Call(mNewIndexFn, new object[] { table, key, value });
         }
-
-        // ---- wraps ----
 
         internal TypeWrap BeginRegister(Type type, bool classPhase)
         {
@@ -503,13 +498,11 @@ namespace XLua
             DynValue callback;
             if (!mCallbacks.TryGetValue(function, out callback))
             {
-                callback = DynValue.NewCallback((ctx, args) => CallWrap(function, args.GetArray(0)));
+                callback = DynValue.NewCallback((ctx, args) => Guard(() => CallWrap(function, args.GetArray(0))));
                 mCallbacks[function] = callback;
             }
             return callback;
         }
-
-        // ---- objects and classes seen from Lua: a type's wrap when registered, else reflection, walking base types ----
 
         // Reads an instance member (cls null) or a static one: the type's wrap entry, else reflection, walking base types.
         internal DynValue Index(Type cls, object obj, DynValue key)
@@ -600,7 +593,7 @@ namespace XLua
                 case "__call":
                     Delegate d = obj as Delegate;
                     return d == null ? null : DynValue.NewCallback((ctx, args) =>
-                        CallMethods(new MethodBase[] { d.GetType().GetMethod("Invoke") }, d, args.GetArray(0), 1, "delegate"));
+                        Guard(() => CallMethods(new MethodBase[] { d.GetType().GetMethod("Invoke") }, d, args.GetArray(0), 1, "delegate")));
                 default:
                     return null;
             }
@@ -622,7 +615,7 @@ namespace XLua
             if (member == null && methods.Length > 0)
             {
                 string title = t.FullName + "." + name;
-                member = DynValue.NewCallback((ctx, args) =>
+                member = DynValue.NewCallback((ctx, args) => Guard(() =>
                 {
                     DynValue[] values = args.GetArray(0);
                     object target = null;
@@ -638,7 +631,7 @@ namespace XLua
                         throw new ScriptRuntimeException("call " + title + " with ':' on an instance");
                     }
                     return CallMethods(methods, target, values, skip, title);
-                });
+                }));
             }
             if (member == null && isStatic)
             {
@@ -654,12 +647,12 @@ namespace XLua
             PropertyInfo property = member as PropertyInfo;
             if (field != null && !field.IsInitOnly && !field.IsLiteral)
             {
-                field.SetValue(obj, ToCs(value, field.FieldType));
+                field.SetValue(obj, _checked(value, field.FieldType));
                 return true;
             }
             if (property != null && property.CanWrite)
             {
-                _invoke(() => { property.SetValue(obj, ToCs(value, property.PropertyType)); return null; });
+                _invoke(() => { property.SetValue(obj, _checked(value, property.PropertyType)); return null; });
                 return true;
             }
             return false;
@@ -758,6 +751,19 @@ namespace XLua
             return v.Type == DataType.Number && (type == typeof(double) || type == typeof(float)) ? 3 : 2;
         }
 
+        // C# exceptions become Lua errors (catchable by pcall), as in the generated wraps.
+        internal static DynValue Guard(Func<DynValue> body)
+        {
+            try
+            {
+                return body();
+            }
+            catch (Exception e) when (!(e is InterpreterException))
+            {
+                throw new ScriptRuntimeException("c# exception:" + e);
+            }
+        }
+
         private static object _invoke(Func<object> call)
         {
             try
@@ -774,8 +780,6 @@ namespace XLua
                 throw new ScriptRuntimeException("c# exception:" + inner);
             }
         }
-
-        // ---- the CS global: CS.Namespace.Type ----
 
         private DynValue _namespace(string path)
         {
@@ -899,12 +903,16 @@ namespace XLua
 
         public DynValue Index(Script script, object obj, DynValue index, bool isDirectIndexing)
         {
-            return mTranslator.Index(mClass, obj, index);
+            return ObjectTranslator.Guard(() => mTranslator.Index(mClass, obj, index));
         }
 
         public bool SetIndex(Script script, object obj, DynValue index, DynValue value, bool isDirectIndexing)
         {
-            mTranslator.SetMember(mClass, obj, index, value);
+            ObjectTranslator.Guard(() =>
+            {
+                mTranslator.SetMember(mClass, obj, index, value);
+                return null;
+            });
             return true;
         }
 
@@ -919,7 +927,7 @@ namespace XLua
             {
                 return mTranslator.ObjectMeta(obj, metaname);
             }
-            return metaname == "__call" ? DynValue.NewCallback((ctx, args) => mTranslator.Construct(mClass, args.GetArray(0))) : null;
+            return metaname == "__call" ? DynValue.NewCallback((ctx, args) => ObjectTranslator.Guard(() => mTranslator.Construct(mClass, args.GetArray(0)))) : null;
         }
 
         public bool IsTypeCompatible(Type type, object obj)

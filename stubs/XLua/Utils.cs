@@ -8,16 +8,12 @@ namespace XLua
 {
     public static class Utils
     {
-        // Slots of the tables a registration fills: object phase (meta, methods, getters, setters),
-        // class phase (class functions and fields, static getters, static setters).
+        // Slots of the tables a registration fills: object phase -4 meta, -3 methods, -2 getters, -1 setters;
+        // class phase -4 (and -3) class functions, -2 static getters, -1 static setters.
         public const int OBJ_META_IDX = -4;
         public const int METHOD_IDX = -3;
         public const int GETTER_IDX = -2;
         public const int SETTER_IDX = -1;
-        public const int CLS_IDX = -4;
-        public const int CLS_META_IDX = -3;
-        public const int CLS_GETTER_IDX = -2;
-        public const int CLS_SETTER_IDX = -1;
 
         public static void BeginObjectRegister(Type type, IntPtr L, ObjectTranslator translator, int metaCount, int methodCount,
             int getterCount, int setterCount, int typeId = -1)
@@ -38,7 +34,7 @@ namespace XLua
 
         public static void EndClassRegister(Type type, IntPtr L, ObjectTranslator translator)
         {
-            translator.BeginRegister(type, false);
+            translator.Registering = null;
         }
 
         public static void RegisterFunc(IntPtr L, int idx, string name, lua_CSFunction func)

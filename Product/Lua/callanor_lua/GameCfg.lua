@@ -13,7 +13,7 @@ GameCfg.CombatInfo = {
             formations = { { array = "1,,2\n,3@1," } },
         },
         {
-            troops = { {1, 1}, {3, 1} },
+            troops = { {2, 2}, {3, 1} },
             heros = {},
             formations = { { array = "1,2,\n,," } },
         },

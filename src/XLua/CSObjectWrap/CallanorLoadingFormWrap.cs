@@ -71,7 +71,7 @@ namespace XLua.CSObjectWrap
             try
             {
                 Callanor.LoadingForm form = (Callanor.LoadingForm)ObjectTranslatorPool.Instance.Find(L).FastGetCSObj(L, 1);
-                // Forwards to Reset, which does nothing unless a callback is stored under "Reset".
+                // Forwards to Reset: the callback stored under "Reset", else the bar and text are cleared.
                 form.Reset();
                 return 0;
             }
