@@ -74,6 +74,7 @@ namespace Callanor
                 this.mActiveItems[i].Reset();
                 this.mItemPool.Unspawn(this.mActiveItems[i]);
             }
+            this.mActiveItems.Clear();
         }
 
         public void HideItem(UIItem item)
