@@ -2,10 +2,12 @@
 // (a GameEntry object with every framework component and its settings, the custom components, a
 // main camera, the UI root) and fills the engine stand-in's asset table with blank placeholders.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Callanor;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 using UnityGameFramework.Runtime;
 
@@ -86,6 +88,75 @@ namespace Callanor.Example
             entry.SetActive(true);
             EngineLoop.Step(FrameTime);
             return entry;
+        }
+
+        /// <summary>
+        /// Fills the asset table with the combat's prefabs: the level (with its camera), the grid
+        /// block (a collider on layer "Grid", one cell wide), the units (moved by a NavMeshAgent,
+        /// animated through AnimationInstancing, the hero through an Animator), the arrow and the
+        /// two result screens.
+        /// </summary>
+        public static void AddCombatAssets()
+        {
+            GameObject level = Prefab("PassLevel1");
+            Child(level, "Camera", typeof(Camera));
+            Assets.Set(AssetUtility.GetPrefabPath("Level/PassLevel1"), level);
+
+            GameObject grid = Prefab("grid");
+            GameObject collider = Child(grid, "Collider", typeof(BoxCollider));
+            collider.layer = LayerMask.NameToLayer("Grid");
+            collider.GetComponent<BoxCollider>().size = new Vector3(2f, 0.1f, 2f);
+            Assets.Set(AssetUtility.GetPrefabPath("grid"), grid);
+
+            foreach (string unit in new string[] { "Unit/Swordsman", "Unit/Archer" })
+            {
+                foreach (string asset in new string[] { unit, unit + "_Enemy" })
+                {
+                    GameObject go = Prefab(asset, typeof(NavMeshAgent), typeof(AnimationInstancing.AnimationInstancing));
+                    go.GetComponent<AnimationInstancing.AnimationInstancing>().aniInfo = UnitAnimations();
+                    Assets.Set(AssetUtility.GetPrefabPath(asset), go);
+                }
+            }
+
+            Assets.Set(AssetUtility.GetPrefabPath("Hero/General"), Prefab("General", typeof(NavMeshAgent), typeof(Animator)));
+            Assets.Set(AssetUtility.GetPrefabPath("Effects/ArcherArrow"), Prefab("ArcherArrow", typeof(TrailRenderer)));
+            foreach (string form in new string[] { "CombatWin", "CombatLose" })
+            {
+                Assets.Set(form, Prefab(form, typeof(Canvas), typeof(LuaUIFormLogic)));
+            }
+        }
+
+        private static List<AnimationInstancing.AnimationInfo> UnitAnimations()
+        {
+            List<AnimationInstancing.AnimationInfo> list = new List<AnimationInstancing.AnimationInfo>();
+            foreach (string name in new string[] { "Idle", "Run", "Attack", "Victory" })
+            {
+                list.Add(new AnimationInstancing.AnimationInfo { animationName = name, totalFrame = 30 });
+            }
+
+            return list;
+        }
+
+        /// <summary>
+        /// Drags the mouse with the left button from one screen point to another over a few
+        /// frames, calling afterFrame after every frame (where a game script reads the input).
+        /// </summary>
+        public static void MouseDrag(Vector3 from, Vector3 to, Action afterFrame)
+        {
+            Input.mousePosition = from;
+            Input.SetMouseButton(0, true);
+            for (int i = 1; i <= 4; i++)
+            {
+                EngineLoop.Step(FrameTime);
+                afterFrame();
+                Input.mousePosition = Vector3.Lerp(from, to, i / 4f);
+            }
+
+            EngineLoop.Step(FrameTime);
+            afterFrame();
+            Input.SetMouseButton(0, false);
+            EngineLoop.Step(FrameTime);
+            afterFrame();
         }
 
         public static void Step(int frames)
