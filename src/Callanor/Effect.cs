@@ -88,6 +88,7 @@ namespace Callanor
 
         public override void OnShow(CEntityLogic ent)
         {
+            mOrignalScale = ent.transform.localScale;
             if (null != mEffCfg.Parent)
             {
                 AttachParent(mEffCfg.Parent);

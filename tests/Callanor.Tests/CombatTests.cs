@@ -168,26 +168,6 @@ namespace Callanor.Tests
             return ResultForm();
         }
 
-        private static string Capture(Action action)
-        {
-            TextWriter oldOut = Console.Out;
-            TextWriter oldError = Console.Error;
-            StringWriter writer = new StringWriter();
-            Console.SetOut(writer);
-            Console.SetError(writer);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldError);
-            }
-
-            return writer.ToString();
-        }
-
         private static void AssertNear(Vector3 expected, Vector3 actual, float eps = 1e-3f)
         {
             Assert.True(Vector3.Distance(expected, actual) < eps, "expected " + expected + ", got " + actual);
@@ -266,7 +246,7 @@ namespace Callanor.Tests
             Combat combat = new Combat();
             combat.Init();
 
-            string log = Capture(() => Scene.StepUntil(combat.LoadFinished, 20));
+            string log = ConsoleLog.Capture(() => Scene.StepUntil(combat.LoadFinished, 20));
 
             Assert.Contains("Unit/Archer_Enemy", log);
             Assert.False(combat.LoadFinished());
@@ -402,7 +382,7 @@ namespace Callanor.Tests
             }
 
             Formation bad = null;
-            string log = Capture(() => bad = new Formation(actor, Lua("return { array = '2,x,1\\n3' }")));
+            string log = ConsoleLog.Capture(() => bad = new Formation(actor, Lua("return { array = '2,x,1\\n3' }")));
             Assert.Contains("Formation array is not pure number", log);
             Assert.Equal(1, bad.mBlock[0, 0].TroopsId);
             Assert.True(bad.mBlock[0, 2].IsEmpty());

@@ -16,26 +16,6 @@ namespace Callanor.Tests
     {
         private const float Eps = 1e-3f;
 
-        private static string Capture(Action action)
-        {
-            TextWriter oldOut = Console.Out;
-            TextWriter oldError = Console.Error;
-            StringWriter writer = new StringWriter();
-            Console.SetOut(writer);
-            Console.SetError(writer);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldError);
-            }
-
-            return writer.ToString();
-        }
-
         private static void AssertColor(float r, float g, float b, float a, Color actual)
         {
             Assert.True(Mathf.Abs(actual.r - r) < Eps && Mathf.Abs(actual.g - g) < Eps && Mathf.Abs(actual.b - b) < Eps
@@ -62,7 +42,7 @@ namespace Callanor.Tests
             GameDataComponent data = Game.GameData;
             Scene.SetField(data, "mBuildInfo", null);
 
-            string log = Capture(() =>
+            string log = ConsoleLog.Capture(() =>
             {
                 data.InitGameData();
                 data.InitDefaultDictionary();
@@ -84,7 +64,7 @@ namespace Callanor.Tests
             BuildInfo before = data.BuildInfo;
             Scene.SetField(data, "mDataTextAsset", null);
 
-            string log = Capture(data.InitGameData);
+            string log = ConsoleLog.Capture(data.InitGameData);
 
             Assert.Contains("[Info] Build info can not be found or empty.", log);
             Assert.Same(before, data.BuildInfo);
@@ -101,12 +81,12 @@ namespace Callanor.Tests
             GameDataComponent data = Game.GameData;
 
             Scene.SetField(data, "mDefaultDictionaryTextAsset", new TextAsset(""));
-            string emptyLog = Capture(data.InitDefaultDictionary);
+            string emptyLog = ConsoleLog.Capture(data.InitDefaultDictionary);
             Assert.Contains("[Info] Default dictionary can not be found or empty.", emptyLog);
 
             Scene.SetField(data, "mDefaultDictionaryTextAsset", new TextAsset(
                 "<Dictionaries><Dictionary Language=\"English\"><String Key=\"Game.Name\" Value=\"Other\"/><String Key=\"Broken\"/></Dictionary></Dictionaries>"));
-            string malformedLog = Capture(data.InitDefaultDictionary);
+            string malformedLog = ConsoleLog.Capture(data.InitDefaultDictionary);
             Assert.Contains("[Warning] Parse default dictionary failure.", malformedLog);
             Assert.Equal("Callanor", Game.Localization.GetString("Game.Name"));
         }

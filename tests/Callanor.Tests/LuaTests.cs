@@ -75,25 +75,6 @@ namespace Callanor.Tests
             return bytes == null ? null : Encoding.UTF8.GetString(bytes);
         }
 
-        private static string CaptureLog(Action action)
-        {
-            TextWriter error = Console.Error;
-            TextWriter output = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetError(log);
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetError(error);
-                Console.SetOut(output);
-            }
-            return log.ToString();
-        }
-
         private static object Lua(string code)
         {
             return Game.Lua.DoString(code);
@@ -305,13 +286,13 @@ namespace Callanor.Tests
             using (LuaSandbox box = new LuaSandbox(false))
             {
                 byte[] bytes = new byte[] { 1 };
-                string log = CaptureLog(() => bytes = LuaLoader.LoadScript("no/such"));
+                string log = ConsoleLog.Capture(() => bytes = LuaLoader.LoadScript("no/such"));
                 Assert.Null(bytes);
                 Assert.Contains("[Warning] File not exit:Lua/no/such.dat", log);
 
                 object result = "unset";
                 byte[] bad = Encoding.UTF8.GetBytes("error('chunk broke')");
-                log = CaptureLog(() => result = LuaLoader.DoString(bad, "bad/chunk"));
+                log = ConsoleLog.Capture(() => result = LuaLoader.DoString(bad, "bad/chunk"));
                 Assert.Null(result);
                 Assert.Contains("[Error] DoString failed.bad/chunk", log);
                 Assert.Contains("chunk broke", log);

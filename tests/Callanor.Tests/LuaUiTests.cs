@@ -94,29 +94,6 @@ end";
             return Game.Lua.Env.Global.Get<LuaTable>(name);
         }
 
-        /// <summary>
-        /// Runs the action with the console captured and returns what was written.
-        /// </summary>
-        private static string Logged(Action action)
-        {
-            TextWriter oldOut = Console.Out;
-            TextWriter oldError = Console.Error;
-            StringWriter writer = new StringWriter();
-            Console.SetOut(writer);
-            Console.SetError(writer);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(oldOut);
-                Console.SetError(oldError);
-            }
-
-            return writer.ToString();
-        }
-
         // ---- job 5: Lua entities ----
 
         private static void EntityScene()
@@ -191,7 +168,7 @@ end";
         {
             EntityScene();
             Entity other = ShowShown("P", "p");
-            string log = Logged(() =>
+            string log = ConsoleLog.Capture(() =>
             {
                 Lua("E = { }");
                 int id = EntityExtension.ShowEntity(EntityPath, Global("E"));
@@ -368,11 +345,11 @@ end";
             Assert.Same(title.GetComponent<Text>(), form.GetControl("Text", "Title", form.transform.Find("Panel")));
             Assert.Same(title.GetComponent<Text>(), Lua("return FORMS.f1.Controller:GetControl('Text', 'Panel/Title')"));
 
-            string log = Logged(() => Assert.Null(form.GetControl("Image", "Panel/Title")));
+            string log = ConsoleLog.Capture(() => Assert.Null(form.GetControl("Image", "Panel/Title")));
             Assert.Equal("", log);
-            log = Logged(() => Assert.Null(form.GetControl("Text", "Panel/Nope")));
+            log = ConsoleLog.Capture(() => Assert.Null(form.GetControl("Text", "Panel/Nope")));
             Assert.Contains("Control Error: Panel/Nope", log);
-            log = Logged(() => Assert.Null(form.GetControl("Text", "Panel/Nope", null, false)));
+            log = ConsoleLog.Capture(() => Assert.Null(form.GetControl("Text", "Panel/Nope", null, false)));
             Assert.Equal("", log);
 
             Lua("FORMS.f1.Controller:PlayUISound('click.wav')");
@@ -391,7 +368,7 @@ end";
             Lua("LOG = {}");
             FormPrefab("LuaPlainForm", "PLAIN = { CInit = function(self) table.insert(LOG, 'plain:CInit') end } return PLAIN");
             FormPrefab("LuaNoInit", "return { CPreOpen = function(self) table.insert(LOG, 'noinit:CPreOpen') end }");
-            string log = Logged(() =>
+            string log = ConsoleLog.Capture(() =>
             {
                 UIExtension.Open("LuaPlainForm", "Default", null);
                 UIExtension.Open("LuaNoInit", "Top", null);
