@@ -254,6 +254,11 @@ namespace Callanor.Tests
                 Assert.Equal("return 'persistent'", Text(LuaLoader.LoadScript("p/s")));
                 File.Delete(persistent);
                 Assert.Equal("return 'streaming'", Text(LuaLoader.LoadScript("p/s")));
+                // On Android the packaged streaming asset is read through AndroidUtility.
+                Application.platform = RuntimePlatform.Android;
+                Assert.Equal("return 'streaming'", Text(LuaLoader.LoadScript("p/s")));
+                Assert.Null(LuaLoader.LoadScript("p/none"));
+                Application.platform = RuntimePlatform.LinuxPlayer;
             }
         }
 
