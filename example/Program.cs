@@ -1,7 +1,6 @@
 // The start: plays the engine's part (scene, asset table, frame loop, mouse), checks that the game
 // booted, runs one combat as the game's scripts would, prints what happened and quits.
 using System;
-using System.Reflection;
 using Callanor.CombatLogic;
 using UnityEngine;
 
@@ -29,8 +28,8 @@ namespace Callanor.Example
             combat.Init();
             Report("Combat loaded", Scene.StepUntil(combat.LoadFinished, FrameCap));
             combat.EnterCombat();
-            Actor player = Side(combat, "mPlayer");
-            Actor enemy = Side(combat, "mEnemy");
+            Actor player = Scene.GetField<Actor>(combat, "mPlayer");
+            Actor enemy = Scene.GetField<Actor>(combat, "mEnemy");
             PrintArmies("Before the merge", player, enemy);
 
             // GameCfg puts two equal swordsman armies on the player's blocks 0_0 and 0_2.
@@ -76,11 +75,6 @@ namespace Callanor.Example
             {
                 sFailures++;
             }
-        }
-
-        private static Actor Side(Combat combat, string field)
-        {
-            return (Actor)typeof(Combat).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(combat);
         }
 
         private static void PrintArmies(string title, Actor player, Actor enemy)

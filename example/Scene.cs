@@ -190,13 +190,25 @@ namespace Callanor.Example
         /// </summary>
         public static void SetField(object target, string name, object value)
         {
+            FindField(target, name).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// Reads a private field, e.g. the sides of a Combat, which the game keeps to itself.
+        /// </summary>
+        public static T GetField<T>(object target, string name)
+        {
+            return (T)FindField(target, name).GetValue(target);
+        }
+
+        private static FieldInfo FindField(object target, string name)
+        {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
             {
                 FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 if (field != null)
                 {
-                    field.SetValue(target, value);
-                    return;
+                    return field;
                 }
             }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Callanor.CombatLogic;
 using Callanor.Example;
 using UnityEngine;
@@ -46,28 +45,14 @@ namespace Callanor.Tests
             return combat;
         }
 
-        private static T Field<T>(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (field != null)
-                {
-                    return (T)field.GetValue(target);
-                }
-            }
-
-            throw new ArgumentException("No field " + name);
-        }
-
         private static Actor Player(Combat combat)
         {
-            return Field<Actor>(combat, "mPlayer");
+            return Scene.GetField<Actor>(combat, "mPlayer");
         }
 
         private static Actor Enemy(Combat combat)
         {
-            return Field<Actor>(combat, "mEnemy");
+            return Scene.GetField<Actor>(combat, "mEnemy");
         }
 
         private static Army ArmyAt(Actor actor, int row, int col)
@@ -77,7 +62,7 @@ namespace Callanor.Tests
 
         private static List<Unit> Units(Army army)
         {
-            return Field<List<Unit>>(army, "mUnits");
+            return Scene.GetField<List<Unit>>(army, "mUnits");
         }
 
         private static List<Fighter> AllFighters(Actor actor)
@@ -89,7 +74,7 @@ namespace Callanor.Tests
                 if (army != null)
                 {
                     fighters.AddRange(Units(army));
-                    fighters.AddRange(Field<List<Leader>>(army, "mLeaders"));
+                    fighters.AddRange(Scene.GetField<List<Leader>>(army, "mLeaders"));
                 }
             }
 
@@ -98,22 +83,22 @@ namespace Callanor.Tests
 
         private static CEntity EntityOf(object owner)
         {
-            return Field<CEntity>(owner, "mEntity");
+            return Scene.GetField<CEntity>(owner, "mEntity");
         }
 
         private static Transform Body(Fighter fighter)
         {
-            return Field<CEntityLogic>(EntityOf(fighter), "mUnit").transform;
+            return Scene.GetField<CEntityLogic>(EntityOf(fighter), "mUnit").transform;
         }
 
         private static float HP(Fighter fighter)
         {
-            return Field<float>(fighter, "mHP");
+            return Scene.GetField<float>(fighter, "mHP");
         }
 
         private static string Anim(Fighter fighter)
         {
-            AnimationInstancing.AnimationInfo info = Field<Instancing>(EntityOf(fighter), "mInstancing").GetCurrentAnimationInfo();
+            AnimationInstancing.AnimationInfo info = Scene.GetField<Instancing>(EntityOf(fighter), "mInstancing").GetCurrentAnimationInfo();
             return info == null ? null : info.animationName;
         }
 
@@ -221,7 +206,7 @@ namespace Callanor.Tests
             Transform camera = combat.GetPassLevelControl().GetBaseCamera().transform;
             AssertNear(new Vector3(0f, 12f, -7f), camera.position);
             AssertNear(new Vector3(60f, 0f, 0f), camera.eulerAngles);
-            Assert.Equal("1_2", Field<NormalEntity>(enemy.GetBlock(1, 2), "mEntity").GetName());
+            Assert.Equal("1_2", Scene.GetField<NormalEntity>(enemy.GetBlock(1, 2), "mEntity").GetName());
             foreach (Actor actor in new Actor[] { player, enemy })
             {
                 foreach (Block block in actor.GetBaseFormation().mBlock)
@@ -511,7 +496,7 @@ namespace Callanor.Tests
             Assert.True(archer.ChangeState(FighterState.Attack));
             Fighter aimed = archer.GetTarget();
             float hp = HP(aimed);
-            Bullet bullet = Field<Bullet>(archer, "mBullet");
+            Bullet bullet = Scene.GetField<Bullet>(archer, "mBullet");
             int frames = 0;
             while (HP(aimed) == hp && frames < 30)
             {
