@@ -48,10 +48,18 @@ namespace Callanor
             ProtoPacketHandler handler = new ProtoPacketHandler();
             handler.OnReceivedPackage += OnReceivedPackage;
             m_NetworkChannel.RegisterHandler(handler);
+            Game.Event.Subscribe(NetworkClosedEventArgs.EventId, OnNetworkClosed);
+            Game.Event.Subscribe(NetworkMissHeartBeatEventArgs.EventId, OnNetworkMissHeartBeat);
+            Game.Event.Subscribe(NetworkErrorEventArgs.EventId, OnNetworkError);
+            Game.Event.Subscribe(NetworkCustomErrorEventArgs.EventId, OnNetworkCustomError);
         }
 
         public void Shutdown()
         {
+            Game.Event.Unsubscribe(NetworkClosedEventArgs.EventId, OnNetworkClosed);
+            Game.Event.Unsubscribe(NetworkMissHeartBeatEventArgs.EventId, OnNetworkMissHeartBeat);
+            Game.Event.Unsubscribe(NetworkErrorEventArgs.EventId, OnNetworkError);
+            Game.Event.Unsubscribe(NetworkCustomErrorEventArgs.EventId, OnNetworkCustomError);
             m_NetworkChannel = null;
         }
 

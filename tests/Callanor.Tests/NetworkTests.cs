@@ -72,13 +72,8 @@ namespace Callanor.Tests
         {
             using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
-                server.Client.ReceiveTimeout = TimeoutMs;
-                NetworkUdpChannelHelper helper = new NetworkUdpChannelHelper();
-                helper.OnReceive = Record;
-                INetworkChannel channel = Create("udp", ServiceType.Udp, helper);
-                channel.Connect(IPAddress.Loopback, ((IPEndPoint)server.Client.LocalEndPoint).Port);
-                Assert.True(channel.Connected);
-
+                INetworkChannel channel;
+                NetworkUdpChannelHelper helper = NewUdp(server, out channel);
                 helper.SendMessage(300, new byte[] { 1, 2 });
                 IPEndPoint client = null;
                 Assert.Equal(Frame(300, 1, 2), server.Receive(ref client));
@@ -87,6 +82,35 @@ namespace Callanor.Tests
                 server.Send(reply, reply.Length, client);
                 Assert.True(Scene.StepUntil(() => mReceived.Count == 1, MaxFrames));
                 AssertReceived(0, 0x0405, 3);
+            }
+        }
+
+        [Fact]
+        public void UdpChannelClosesOnSecondMissedHeartBeatAndOnError()
+        {
+            using (UdpClient server = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                INetworkChannel channel;
+                NetworkUdpChannelHelper helper = NewUdp(server, out channel);
+                channel.HeartBeatInterval = 1f;
+                for (int i = 0; i < 3; i++)
+                {
+                    EngineLoop.Step(1f);
+                }
+
+                Assert.Equal(2, channel.MissHeartBeatCount);
+                EngineLoop.Step(1f);
+                Assert.False(channel.Connected);
+
+                channel.HeartBeatInterval = 0f;
+                channel.Connect(IPAddress.Loopback, ((IPEndPoint)server.Client.LocalEndPoint).Port);
+                helper.SendMessage(1, new byte[0]);
+                IPEndPoint client = null;
+                server.Receive(ref client);
+                byte[] badHeader = { 0xFF, 0xFF, 0xFF, 0xF0, 0, 1 };
+                server.Send(badHeader, badHeader.Length, client);
+                Assert.True(Scene.StepUntil(() => !channel.Connected, MaxFrames));
+                Assert.Equal(1, mErrors);
             }
         }
 
@@ -245,6 +269,17 @@ namespace Callanor.Tests
             NetworkChannelHelper helper = new NetworkChannelHelper();
             helper.OnReceive = Record;
             channel = Create(name, ServiceType.Tcp, helper);
+            return helper;
+        }
+
+        private NetworkUdpChannelHelper NewUdp(UdpClient server, out INetworkChannel channel)
+        {
+            server.Client.ReceiveTimeout = TimeoutMs;
+            NetworkUdpChannelHelper helper = new NetworkUdpChannelHelper();
+            helper.OnReceive = Record;
+            channel = Create("udp", ServiceType.Udp, helper);
+            channel.Connect(IPAddress.Loopback, ((IPEndPoint)server.Client.LocalEndPoint).Port);
+            Assert.True(channel.Connected);
             return helper;
         }
 
