@@ -7,6 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text;
 using MoonSharp.Interpreter;
 using MoonSharp.Interpreter.Interop;
 using XLua.LuaDLL;
@@ -189,6 +190,7 @@ namespace XLua
                 case DynValue v: return v;
                 case LuaBase reference: return reference.Value;
                 case string s: return DynValue.NewString(s);
+                case byte[] bytes: return DynValue.NewString(Encoding.Latin1.GetString(bytes));
                 case bool b: return DynValue.NewBoolean(b);
                 case Enum e: return DynValue.NewNumber(Convert.ToInt64(e, CultureInfo.InvariantCulture));
                 case Type t: return ClassOf(t);
@@ -296,6 +298,12 @@ namespace XLua
                     return true;
                 }
                 return false;
+            }
+            // A Lua string is its bytes: one char a byte, or UTF-8 where a char does not fit in one.
+            if (u == typeof(byte[]) && v.Type == DataType.String)
+            {
+                result = v.String.Any(c => c > 0xFF) ? Encoding.UTF8.GetBytes(v.String) : Encoding.Latin1.GetBytes(v.String);
+                return true;
             }
             if (type == typeof(object))
             {
@@ -666,10 +674,6 @@ namespace XLua
             object[] bestValues = null;
             int bestScore = -1;
             int count = args.Count;
-            while (count > skip && args[count - 1].IsNil())
-            {
-                count--;
-            }
             foreach (MethodBase method in methods)
             {
                 ParameterInfo[] ps = method.GetParameters();
@@ -697,7 +701,8 @@ namespace XLua
                     }
                     else if (next < count)
                     {
-                        ok = TryToCs(args[next], ps[i].ParameterType, out values[i]);
+                        // Only a string or nil matches a string parameter, so a number picks a numeric overload.
+                        ok = (args[next].Type != DataType.Number || ps[i].ParameterType != typeof(string)) && TryToCs(args[next], ps[i].ParameterType, out values[i]);
                         score += _score(args[next++], ps[i].ParameterType);
                     }
                     else if (ps[i].HasDefaultValue)

@@ -253,6 +253,24 @@ end";
         }
 
         [Fact]
+        public void LuaCallsPassStringsAsBytesGivenNilAndNumbersToTheNumericOverload()
+        {
+            FormScene();
+            Assets.Set(EntityPath, Scene.Prefab("LuaTestEntity"));
+            Assert.Equal(new object[] { "string", "print(1)" },
+                Lua("local e = CS.Callanor.Crypt.EncryptLuaScripts('print(1)') return type(e), CS.Callanor.Crypt.DecryptLuaScripts(e)"));
+
+            Lua("CS.Callanor.UIExtension.Open('" + FormName + "', 'Default', nil)");
+            Assert.True(Scene.StepUntil(() => LogText().Contains("f1:CPreOpen:nil"), 10));
+
+            object[] ids = (object[])Lua("local E = CS.Callanor.EntityExtension return E.ShowEntity('" + EntityPath + "', 10, {}), E.ShowEntity('" + EntityPath + "', 20, {})");
+            Scene.Step(1);
+            Entity low = Game.Entity.GetEntity(Convert.ToInt32(ids[0])), high = Game.Entity.GetEntity(Convert.ToInt32(ids[1]));
+            Assert.Equal("LuaEntity", high.EntityGroupName);
+            Assert.Equal(new[] { high.transform, low.transform }, new[] { low.transform.parent.GetChild(0), low.transform.parent.GetChild(1) });
+        }
+
+        [Fact]
         public void LuaFormsStackPauseRefocusAndSortByGroupAndPlace()
         {
             FormScene();
