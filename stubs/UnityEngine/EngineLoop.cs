@@ -47,11 +47,16 @@ namespace UnityEngine
                 }
             }
             ForEachStarted("LateUpdate");
-            foreach (Object o in sPendingDestroy.ToArray())
+            // Objects destroyed from an OnDestroy are taken in the next round of the same frame.
+            while (sPendingDestroy.Count > 0)
             {
-                DestroyNow(o);
+                Object[] pending = sPendingDestroy.ToArray();
+                sPendingDestroy.Clear();
+                foreach (Object o in pending)
+                {
+                    DestroyNow(o);
+                }
             }
-            sPendingDestroy.Clear();
             if (sQuit && sGameObjects.Count > 0)
             {
                 foreach (Component c in sComponents.ToArray())
