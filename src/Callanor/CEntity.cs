@@ -281,8 +281,8 @@ namespace Callanor
         }
 
         /// <summary>
-        /// A nonzero priority is checked before the group. With both set, the group is not passed
-        /// and the default group applies.
+        /// With a group and a nonzero priority both set, both are passed; with one of them, only
+        /// that one; with neither, the default group applies.
         /// </summary>
         private void _newViewEntity()
         {
@@ -293,11 +293,11 @@ namespace Callanor
             {
                 mId = EntityExtension.ShowEntity<CEntityLogic>(assetPath, this);
             }
-            else if (priority != 0)
+            else if (priority != 0 && string.IsNullOrEmpty(group))
             {
                 mId = EntityExtension.ShowEntity<CEntityLogic>(assetPath,priority,this);
             }
-            else if(!string.IsNullOrEmpty(group)){
+            else if(!string.IsNullOrEmpty(group) && priority == 0){
                 mId = EntityExtension.ShowEntity<CEntityLogic>(assetPath,group, this);
             }
             else

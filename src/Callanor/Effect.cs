@@ -173,8 +173,8 @@ namespace Callanor
                 mIsDelete = true;
             else if (mIsLoop)
                 mWaitDelete = true;
-
-            Log.Warning("delete noloop effect until particles done. unnecessary operator???");
+            else
+                Log.Warning("delete noloop effect until particles done. unnecessary operator???");
         }
 
         public void Pause()

@@ -44,13 +44,14 @@ namespace Callanor
         protected override void OnDestroy()
         {
             mAction = null;
+            base.OnDestroy();
         }
 
         public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
         {
             // Returning false inside the hole lets clicks there reach what lies beneath.
-            // Everywhere else the mask blocks them.
-            return !RectTransformUtility.RectangleContainsScreenPoint(mTargetArea, sp, eventCamera);
+            // Everywhere else, and everywhere once Close has cleared mTarget, the mask blocks them.
+            return mTarget == null || !RectTransformUtility.RectangleContainsScreenPoint(mTargetArea, sp, eventCamera);
         }
 
         public void Close()

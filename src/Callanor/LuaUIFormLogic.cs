@@ -142,7 +142,7 @@ namespace Callanor
         /// <summary>
         /// Returns the cached table if there is one. Otherwise it loads the script. If the module
         /// has New, the table New returns replaces the module table, so each form instance keeps
-        /// its own state.
+        /// its own state. A script that does not load gives false, and the form runs without it.
         /// </summary>
         bool CheckInitScript(bool showWarn = false)
         {
@@ -157,6 +157,7 @@ namespace Callanor
                 {
                     Log.Warning("Import UI Lua Script failed: {0}", luaPath);
                 }
+                return false;
             }
 
             this.mLuaTable = ret as LuaTable;

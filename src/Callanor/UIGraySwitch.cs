@@ -51,6 +51,13 @@ namespace Callanor
             mImage.material = mMaterial;
         }
 
+        private void OnDestroy()
+        {
+            // Only the copy made in _init is held here; the material asset is left alone.
+            if (mMaterial != null)
+                Destroy(mMaterial);
+        }
+
         public void SetGray(float value)
         {
             if (mMaterial == null)

@@ -549,5 +549,38 @@ namespace Callanor.Tests
             player.GetTroops(1).Star = 9;
             Assert.False(a.CanLevelUp(b));
         }
+
+        private static SkillConfig.ActionConfig Action(float time, SkillConfig.AffectConfig affect)
+        {
+            return new SkillConfig.ActionConfig { Time = time, Affects = new[] { affect } };
+        }
+
+        [Fact]
+        public void SkillFiresEachTimedActionOnceWithEffectsAndStopsAtItsCastLimit()
+        {
+            SkillConfig conf = new SkillConfig { Duration = 1f, ActiveCount = 1 };
+            conf.Actions = new[]
+            {
+                Action(0f, new SkillConfig.AffectConfig_Damage { Damage = 1 }),
+                Action(0.5f, new SkillConfig.AffectConfig_Damage { Damage = 2 }),
+                Action(0.5f, new SkillConfig.AffectConfig_Effect { Duration = 0.2f }),
+            };
+            Skill skill = new Skill(conf);
+            Assert.True(skill.IsReady());
+
+            string log = ConsoleLog.Capture(() =>
+            {
+                skill.StartSkill();
+                for (int i = 0; i < 4; i++)
+                {
+                    skill.Update(0.3f);
+                }
+                skill.StopSkillCast();
+            });
+
+            Assert.Equal(new[] { "Damage:1", "Damage:2" },
+                log.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
+            Assert.False(skill.IsReady());
+        }
     }
 }

@@ -268,8 +268,7 @@ namespace Callanor.Tests
 
             Assert.Equal("LuaEntity", Game.Entity.GetEntity(e1.GetID()).EntityGroupName);
             Assert.Equal("Unit", Game.Entity.GetEntity(e2.GetID()).EntityGroupName);
-            // A nonzero priority wins over the group: the default group is used.
-            Assert.Equal("LuaEntity", Game.Entity.GetEntity(e3.GetID()).EntityGroupName);
+            Assert.Equal("Unit", Game.Entity.GetEntity(e3.GetID()).EntityGroupName);
             Assert.Equal(BoxPrefab, Game.Entity.GetEntity(e3.GetID()).EntityAssetName);
             Assert.Equal("urgent:Show", log[0]);
         }

@@ -380,18 +380,24 @@ end";
         }
 
         [Fact]
-        public void LuaFormScriptWithoutNewOrWithoutCInit()
+        public void LuaFormScriptMissingWithoutNewOrWithoutCInit()
         {
             Scene.Build();
             Lua("LOG = {}");
             FormPrefab("LuaPlainForm", "PLAIN = { CInit = function(self) table.insert(LOG, 'plain:CInit') end } return PLAIN");
             FormPrefab("LuaNoInit", "return { CPreOpen = function(self) table.insert(LOG, 'noinit:CPreOpen') end }");
+            Assets.Set("LuaNoScript", Scene.Prefab("LuaNoScript", typeof(Canvas), typeof(LuaUIFormLogic)));
             string log = ConsoleLog.Capture(() =>
             {
+                UIExtension.Open("LuaNoScript", "Default", "data");
                 UIExtension.Open("LuaPlainForm", "Default", null);
                 UIExtension.Open("LuaNoInit", "Top", null);
                 Scene.Step(5);
             });
+
+            Assert.Contains("Import UI Lua Script failed: game_lua/UI/LuaNoScript/LuaNoScript", log);
+            LuaUIFormLogic[] forms = Game.UI.InstanceRoot.gameObject.GetComponentsInChildren<LuaUIFormLogic>();
+            Assert.Equal("data", Array.Find(forms, f => f.UIName == "LuaNoScript").LastOnOpenArgs);
 
             LuaUIFormLogic plain = Global("PLAIN").Get<LuaUIFormLogic>("Controller");
             Assert.NotNull(plain);

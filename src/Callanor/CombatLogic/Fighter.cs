@@ -370,7 +370,7 @@ namespace Callanor.CombatLogic
                 }
                 if (preState != mState)
                 {
-                    Log.Warning("切换%s状态时，在Stop当前%s状态内，将状态改变为:%s",
+                    Log.Warning("切换{0}状态时，在Stop当前{1}状态内，将状态改变为:{2}",
                         state, preState.EnumState.ToString(), mState.EnumState.ToString());
                     return true;
                 }

@@ -53,7 +53,7 @@ namespace Callanor.CombatLogic
                 return false;
             }
             //不能放大于_config.activeCount的技能
-            if (mConfig.ActiveCount > 0 && ActiveCount > mConfig.ActiveCount)
+            if (mConfig.ActiveCount > 0 && ActiveCount >= mConfig.ActiveCount)
                 return false;
 
             //冷却时间未到的不能放
@@ -66,7 +66,7 @@ namespace Callanor.CombatLogic
         public bool StartSkill()
         {
             IsCasting = true;
-            Duration = mConfig.Duration;
+            Duration = 0;
             ActiveCount++;
 
             foreach (var actionConfig in mConfig.Actions)
@@ -117,8 +117,6 @@ namespace Callanor.CombatLogic
         {
             foreach (var aff_config in action.Affects)
             {
-                // Create returns null for types other than Damage, and the next line would then
-                // throw.
                 var affect = SkillAffect.Create(aff_config);
 
                 if (affect.IsPersistent())

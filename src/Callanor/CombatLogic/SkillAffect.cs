@@ -10,7 +10,7 @@ namespace Callanor.CombatLogic
     {
 
         /// <summary>
-        /// Only Damage configs produce an affect; every other type gives null.
+        /// Damage and Effect configs produce their affect; any other type gives null.
         /// </summary>
         public static SkillAffect Create(SkillConfig.AffectConfig config)
         {
@@ -19,6 +19,12 @@ namespace Callanor.CombatLogic
                 var damage = ReferencePool.Acquire<SkillAffect_Damage>();
                 damage.Init(config as SkillConfig.AffectConfig_Damage);
                 return damage;
+            }
+            if (config.GetAffectType() == SkillAffectType.Effect)
+            {
+                var effect = ReferencePool.Acquire<SkillAffect_Effect>();
+                effect.Init(config as SkillConfig.AffectConfig_Effect);
+                return effect;
             }
             return null;
         }
