@@ -132,7 +132,7 @@ namespace Callanor
 
         public void ClearLuaTableCache()
         {
-            this.mLuaTable.Dispose();
+            this.mLuaTable?.Dispose();
             this.mLuaTable = null;
             mLuaFuncs.Clear();
             Log.Info("Reload Lua: {0}" );
@@ -331,7 +331,7 @@ namespace Callanor
             this.callLuaFunc("CClose", isShutdown, userData);
             this.mIsCheckedUpdateFunction = false;
             this.mLuaFuncs.Clear();
-            this.mLuaTable.Dispose();
+            this.mLuaTable?.Dispose();
             this.mLuaTable = null;
         }
 

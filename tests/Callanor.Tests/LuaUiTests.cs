@@ -397,7 +397,10 @@ end";
 
             Assert.Contains("Import UI Lua Script failed: game_lua/UI/LuaNoScript/LuaNoScript", log);
             LuaUIFormLogic[] forms = Game.UI.InstanceRoot.gameObject.GetComponentsInChildren<LuaUIFormLogic>();
-            Assert.Equal("data", Array.Find(forms, f => f.UIName == "LuaNoScript").LastOnOpenArgs);
+            LuaUIFormLogic noScript = Array.Find(forms, f => f.UIName == "LuaNoScript");
+            Assert.Equal("data", noScript.LastOnOpenArgs);
+            noScript.Close();
+            Assert.True(Scene.StepUntil(() => !noScript.gameObject.activeSelf, 60));
 
             LuaUIFormLogic plain = Global("PLAIN").Get<LuaUIFormLogic>("Controller");
             Assert.NotNull(plain);
