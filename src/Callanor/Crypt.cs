@@ -31,24 +31,24 @@ namespace Callanor
         public static byte[] AESEncrypt(byte[] toEncryptArray, String password)
         {
             var key = ASCIIEncoding.ASCII.GetBytes(password);
-            var rDel = new RijndaelManaged();
-            rDel.Key = key;
-            rDel.Mode = CipherMode.ECB;
-            rDel.Padding = PaddingMode.PKCS7;
+            var rijndael = new RijndaelManaged();
+            rijndael.Key = key;
+            rijndael.Mode = CipherMode.ECB;
+            rijndael.Padding = PaddingMode.PKCS7;
 
-            ICryptoTransform cTransform = rDel.CreateEncryptor();
+            ICryptoTransform cTransform = rijndael.CreateEncryptor();
             return cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
         }
 
         public static byte[] AESDecrypt(byte[] toEncryptArray, String password)
         {
             var key = ASCIIEncoding.ASCII.GetBytes(password);
-            var rDel = new RijndaelManaged();
-            rDel.Key = key;
-            rDel.Mode = CipherMode.ECB;
-            rDel.Padding = PaddingMode.PKCS7;
+            var rijndael = new RijndaelManaged();
+            rijndael.Key = key;
+            rijndael.Mode = CipherMode.ECB;
+            rijndael.Padding = PaddingMode.PKCS7;
 
-            ICryptoTransform cTransform = rDel.CreateDecryptor();
+            ICryptoTransform cTransform = rijndael.CreateDecryptor();
             return cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
         }
 
@@ -64,9 +64,9 @@ namespace Callanor
         {
             if (bytes.Length > Crypt.LuaHeadName.Length)
             {
-                byte[] array1 = new byte[Crypt.LuaHeadName.Length];
-                Array.Copy(bytes, 0, array1, 0, Crypt.LuaHeadName.Length);
-                if (System.Text.Encoding.ASCII.GetString(array1).CompareTo(Crypt.LuaHeadName) == 0)
+                byte[] head = new byte[Crypt.LuaHeadName.Length];
+                Array.Copy(bytes, 0, head, 0, Crypt.LuaHeadName.Length);
+                if (System.Text.Encoding.ASCII.GetString(head).CompareTo(Crypt.LuaHeadName) == 0)
                 {
                     return bytes;
                 }
@@ -74,10 +74,10 @@ namespace Callanor
 
             bytes = Crypt.AESEncrypt(bytes, Crypt.ABPassWord);
 
-            byte[] barr = System.Text.Encoding.ASCII.GetBytes(Crypt.LuaHeadName);
-            byte[] bytesWithFlag = new byte[barr.Length + bytes.Length];
-            Array.Copy(barr, 0, bytesWithFlag, 0, barr.Length);
-            Array.Copy(bytes, 0, bytesWithFlag, barr.Length, bytes.Length);
+            byte[] headBytes = System.Text.Encoding.ASCII.GetBytes(Crypt.LuaHeadName);
+            byte[] bytesWithFlag = new byte[headBytes.Length + bytes.Length];
+            Array.Copy(headBytes, 0, bytesWithFlag, 0, headBytes.Length);
+            Array.Copy(bytes, 0, bytesWithFlag, headBytes.Length, bytes.Length);
             return bytesWithFlag;
         }
 
@@ -85,12 +85,12 @@ namespace Callanor
         {
             if (bytes.Length > Crypt.LuaHeadName.Length)
             {
-                byte[] array1 = new byte[Crypt.LuaHeadName.Length];
-                Array.Copy(bytes, 0, array1, 0, Crypt.LuaHeadName.Length);
-                if (System.Text.Encoding.ASCII.GetString(array1).CompareTo(Crypt.LuaHeadName) == 0)
+                byte[] head = new byte[Crypt.LuaHeadName.Length];
+                Array.Copy(bytes, 0, head, 0, Crypt.LuaHeadName.Length);
+                if (System.Text.Encoding.ASCII.GetString(head).CompareTo(Crypt.LuaHeadName) == 0)
                 {
-                    byte[] newbytes = new byte[bytes.Length - array1.Length];
-                    Array.Copy(bytes, array1.Length, newbytes, 0, newbytes.Length);
+                    byte[] newbytes = new byte[bytes.Length - head.Length];
+                    Array.Copy(bytes, head.Length, newbytes, 0, newbytes.Length);
                     bytes = Crypt.AESDecrypt(newbytes, Crypt.ABPassWord);
                 }
             }
@@ -117,9 +117,9 @@ namespace Callanor
         {
             if (bytes.Length > Crypt.LuaHeadName.Length)
             {
-                byte[] array1 = new byte[Crypt.LuaHeadName.Length];
-                Array.Copy(bytes, 0, array1, 0, Crypt.LuaHeadName.Length);
-                if (System.Text.Encoding.ASCII.GetString(array1).CompareTo(Crypt.LuaHeadName) == 0)
+                byte[] head = new byte[Crypt.LuaHeadName.Length];
+                Array.Copy(bytes, 0, head, 0, Crypt.LuaHeadName.Length);
+                if (System.Text.Encoding.ASCII.GetString(head).CompareTo(Crypt.LuaHeadName) == 0)
                 {
                     return bytes;
                 }
@@ -127,24 +127,23 @@ namespace Callanor
 
             bytes = Crypt.TextEncrypt2(bytes, Crypt.ABPassWord);
 
-            byte[] barr = System.Text.Encoding.ASCII.GetBytes(Crypt.LuaHeadName);
-            byte[] bytesWithFlag = new byte[barr.Length + bytes.Length];
-            Array.Copy(barr, 0, bytesWithFlag, 0, barr.Length);
-            Array.Copy(bytes, 0, bytesWithFlag, barr.Length, bytes.Length);
+            byte[] headBytes = System.Text.Encoding.ASCII.GetBytes(Crypt.LuaHeadName);
+            byte[] bytesWithFlag = new byte[headBytes.Length + bytes.Length];
+            Array.Copy(headBytes, 0, bytesWithFlag, 0, headBytes.Length);
+            Array.Copy(bytes, 0, bytesWithFlag, headBytes.Length, bytes.Length);
             return bytesWithFlag;
         }
 
         public static byte[] DecryptLuaScripts2(byte[] bytes)
         {
-            var tmp = System.Text.Encoding.ASCII.GetBytes(LuaHeadName);
-            if (bytes.Length > tmp.Length)
+            if (bytes.Length > Crypt.LuaHeadName.Length)
             {
-                byte[] array1 = new byte[tmp.Length];
-                Array.Copy(bytes, 0, array1, 0, tmp.Length);
-                if (System.Text.Encoding.ASCII.GetString(array1).CompareTo(Crypt.LuaHeadName) == 0)
+                byte[] head = new byte[Crypt.LuaHeadName.Length];
+                Array.Copy(bytes, 0, head, 0, Crypt.LuaHeadName.Length);
+                if (System.Text.Encoding.ASCII.GetString(head).CompareTo(Crypt.LuaHeadName) == 0)
                 {
-                    byte[] newbytes = new byte[bytes.Length - array1.Length];
-                    Array.Copy(bytes, array1.Length, newbytes, 0, newbytes.Length);
+                    byte[] newbytes = new byte[bytes.Length - head.Length];
+                    Array.Copy(bytes, head.Length, newbytes, 0, newbytes.Length);
                     bytes = Crypt.TextDecrypt2(newbytes, Crypt.ABPassWord);
                 }
             }
@@ -154,10 +153,10 @@ namespace Callanor
 
         public static byte[] TextEncrypt2(byte[] data, string secretKey)
         {
-            byte[] bytesArray = System.Text.Encoding.ASCII.GetBytes(secretKey);
+            byte[] keyBytes = System.Text.Encoding.ASCII.GetBytes(secretKey);
             for (int i = 0; i < data.Length; i++)
             {
-                data[i] = (byte)(data[i] ^ bytesArray[i % bytesArray.Length]);
+                data[i] = (byte)(data[i] ^ keyBytes[i % keyBytes.Length]);
             }
 
             return data;
@@ -165,10 +164,10 @@ namespace Callanor
 
         public static byte[] TextDecrypt2(byte[] data, string secretKey)
         {
-            byte[] bytesArray = System.Text.Encoding.ASCII.GetBytes(secretKey);
+            byte[] keyBytes = System.Text.Encoding.ASCII.GetBytes(secretKey);
             for (int i = 0; i < data.Length; i++)
             {
-                data[i] = (byte)(data[i] ^ bytesArray[i % bytesArray.Length]);
+                data[i] = (byte)(data[i] ^ keyBytes[i % keyBytes.Length]);
             }
 
             return data;
