@@ -77,17 +77,17 @@ namespace Callanor
         /// <summary>
         /// 创建资源加载失败事件。
         /// </summary>
-        /// <param name="AssetName">资源名称。</param>
+        /// <param name="assetName">资源名称。</param>
         /// <param name="status">失败代码。</param>
         /// <param name="message">失败信息。</param>
         /// <param name="userData">用户自定义数据。</param>
         /// <returns>创建的资源加载失败事件。</returns>
-        public static LoadAssetFailureEventArgs Create(string AssetName, LoadResourceStatus status, string message, object userData)
+        public static LoadAssetFailureEventArgs Create(string assetName, LoadResourceStatus status, string message, object userData)
         {
             // Instances come from the framework's reference pool, so every field must be assigned
             // here. A field left unset would keep the value from the instance's previous use.
             LoadAssetFailureEventArgs loadAssetFailureEventArgs = ReferencePool.Acquire<LoadAssetFailureEventArgs>();
-            loadAssetFailureEventArgs.AssetName = AssetName;
+            loadAssetFailureEventArgs.AssetName = assetName;
             loadAssetFailureEventArgs.Status = status;
             loadAssetFailureEventArgs.Message = message;
             loadAssetFailureEventArgs.UserData = userData;

@@ -16,7 +16,7 @@ namespace Callanor
         /// The callback stored under "SetProgress" must have exactly this delegate type; any other
         /// type makes the cast below throw.
         /// </summary>
-        public delegate void DFuncSetProgress(float Progress, string statue);
+        public delegate void DFuncSetProgress(float progress, string status);
 
         /// <summary>
         /// The lookup key comes from nameof, so renaming this method also renames the key. When
@@ -24,17 +24,17 @@ namespace Callanor
         /// Progress goes straight to Image.fillAmount, which Unity clamps to 0..1. For example, 0.5
         /// shows the bar half filled.
         /// </summary>
-        public void SetProgress(float progress, string statue)
+        public void SetProgress(float progress, string status)
         {
             //设置游戏进度条为xx，内容xx
             if (m_saveFunctions.TryGetValue(nameof(SetProgress), out var save))
             {
-                ((DFuncSetProgress)save).Invoke(progress, statue);
+                ((DFuncSetProgress)save).Invoke(progress, status);
             }
             else
             {
                 mProgressSlider.fillAmount = progress;
-                mDescriptionText.text = statue;
+                mDescriptionText.text = status;
             }
         }
 

@@ -77,10 +77,10 @@ namespace Callanor
 
         void OnApplicationQuit()
         {
-            LuaFunction OnApplicationQuit = m_Lua.Global.Get<LuaFunction>("OnApplicationQuit");
-            if (OnApplicationQuit != null)
+            LuaFunction fun = m_Lua.Global.Get<LuaFunction>("OnApplicationQuit");
+            if (fun != null)
             {
-                OnApplicationQuit.Call();
+                fun.Call();
             }
         }
 
@@ -98,15 +98,15 @@ namespace Callanor
         /// <summary>
         /// Adds the entry, or replaces the bytes stored under an existing name.
         /// </summary>
-        public void AddScripts(string AssetName, byte[] bytes)
+        public void AddScripts(string assetName, byte[] bytes)
         {
-            if (!m_Scripts.ContainsKey(AssetName))
+            if (!m_Scripts.ContainsKey(assetName))
             {
-                m_Scripts.Add(AssetName, bytes);
+                m_Scripts.Add(assetName, bytes);
             }
             else
             {
-                m_Scripts[AssetName] = bytes;
+                m_Scripts[assetName] = bytes;
             }
         }
 
@@ -121,19 +121,18 @@ namespace Callanor
         /// </summary>
         public byte[] GetScripts(string fn)
         {
-            string newfn = fn.Replace('.', '/');
-            fn = newfn;
-            if (m_Scripts.ContainsKey(newfn))
+            fn = fn.Replace('.', '/');
+            if (m_Scripts.ContainsKey(fn))
             {
-                return m_Scripts[newfn];
+                return m_Scripts[fn];
             }
 
             //从本地回读script
-            byte[] contents = Callanor.LuaLoader.LoadScript(newfn);
+            byte[] contents = Callanor.LuaLoader.LoadScript(fn);
           
             if (contents!=null)
             {
-                AddScripts(newfn, contents);
+                AddScripts(fn, contents);
                 return contents;
             }
 

@@ -61,10 +61,10 @@ namespace Callanor
         {
             // Both fields are set on every acquire because pooled instances are reused and may
             // hold earlier values until cleared.
-            LuaSendEventArgs loadSceneSuccessEventArgs = ReferencePool.Acquire<LuaSendEventArgs>();
-            loadSceneSuccessEventArgs.EventType = eventtype;
-            loadSceneSuccessEventArgs.UserData = param;
-            return loadSceneSuccessEventArgs;
+            LuaSendEventArgs luaSendEventArgs = ReferencePool.Acquire<LuaSendEventArgs>();
+            luaSendEventArgs.EventType = eventtype;
+            luaSendEventArgs.UserData = param;
+            return luaSendEventArgs;
         }
 
         /// <summary>

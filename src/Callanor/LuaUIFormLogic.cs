@@ -206,7 +206,7 @@ namespace Callanor
         /// Variant for calls that take a flag. The flag is passed as the first argument after the
         /// table, before userdata.
         /// </summary>
-        bool callLuaFunc(string name,bool isCLose,  object userdata = null)
+        bool callLuaFunc(string name,bool isClose,  object userdata = null)
         {
             if (CheckInitScript() == false)
                 return false;
@@ -226,9 +226,9 @@ namespace Callanor
                 return false;
 
             if (userdata != null)
-                fn.Call(mLuaTable, isCLose,userdata);
+                fn.Call(mLuaTable, isClose,userdata);
             else
-                fn.Call(mLuaTable, isCLose);
+                fn.Call(mLuaTable, isClose);
             return true;
         }
 
@@ -388,7 +388,7 @@ namespace Callanor
             // New base = 10000*group + 100*indexInGroup + OriginalDepth, and the delta moves the
             // current order onto it. Example: OriginalDepth 0, old order 0, group 2, index 3 gives
             // delta 20300, and a nested canvas at 5 becomes 20305.
-            int deltaDepth = 10000 * uiGroupDepth + DepthFactor * depthInUIGroup - oldDepth + OriginalDepth;
+            int deltaDepth = LuaGuiGroupHelper.DepthFactor * uiGroupDepth + DepthFactor * depthInUIGroup - oldDepth + OriginalDepth;
             // Includes inactive children and this form's own canvas. The list is reused to avoid
             // allocating and is cleared afterwards.
             GetComponentsInChildren(true, m_CachedCanvasContainer);

@@ -55,8 +55,8 @@ namespace XLua.CSObjectWrap
                 // A non-numeric progress value reads as 0. Text at index 3 that is neither a
                 // string nor a number arrives as null.
                 float progress = (float)LuaAPI.lua_tonumber(L, 2);
-                string statue = LuaAPI.lua_tostring(L, 3);
-                form.SetProgress(progress, statue);
+                string status = LuaAPI.lua_tostring(L, 3);
+                form.SetProgress(progress, status);
                 return 0;
             }
             catch (System.Exception e)
