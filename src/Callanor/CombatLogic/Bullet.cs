@@ -1,7 +1,6 @@
 using System;
 using GameFramework;
 using UnityEngine;
-using EEntity = Callanor.CEntity;
 
 namespace Callanor.CombatLogic
 {
@@ -27,7 +26,7 @@ namespace Callanor.CombatLogic
         {
             mCaster = caster;
             mDuration = duration;
-            EEntity.Config config = ReferencePool.Acquire<EEntity.Config>();
+            CEntity.Config config = ReferencePool.Acquire<CEntity.Config>();
             config.Asset = asset;
             config.Group = "Effect";
             config.OnCreate = OnCreate;

@@ -93,15 +93,15 @@ namespace Callanor.CombatLogic
 
         private Block _getMousePointBlock()
         {
-            Ray mRay = mSmoothCamera.mCamera.ScreenPointToRay(Input.mousePosition);
+            Ray ray = mSmoothCamera.mCamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
-            if (Physics.Raycast(mRay, out hit, 1000, mMouseClickLayerMask))
+            if (Physics.Raycast(ray, out hit, 1000, mMouseClickLayerMask))
             {
                 try
                 {
-                    string[] tmp = hit.collider.transform.parent.name.Split('_');
+                    string[] rowCol = hit.collider.transform.parent.name.Split('_');
                     int row, col;
-                    if (tmp.Length == 2 && int.TryParse(tmp[0], out row) && int.TryParse(tmp[1], out col))
+                    if (rowCol.Length == 2 && int.TryParse(rowCol[0], out row) && int.TryParse(rowCol[1], out col))
                     {
                         return mPlayer.GetBlock(row, col);
                     }

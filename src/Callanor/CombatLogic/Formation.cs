@@ -124,10 +124,10 @@ namespace Callanor.CombatLogic
                 Log.Error("ChangeRank error: dst == {0}, src == {1}", dst, src);
                 return;
             }
-            var index = src.TroopsId;
+            var troopsId = src.TroopsId;
             var heroId = src.HeroID;
             src.SetArmyIndex(dst.TroopsId, dst.HeroID);
-            dst.SetArmyIndex(index, heroId);
+            dst.SetArmyIndex(troopsId, heroId);
         }
     }
 }

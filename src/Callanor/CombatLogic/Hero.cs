@@ -53,7 +53,7 @@ namespace Callanor.CombatLogic
 
         public bool LevelUp()
         {
-            if (Star < 9)
+            if (Star < MAX_STAR)
             {
                 Star += 1;
                 return true;

@@ -7,7 +7,7 @@ namespace Callanor.CombatLogic
 {
     public class Troops : IReference
     {
-        private static readonly int MAC_STAR = 9;
+        private static readonly int MAX_STAR = 9;
 
         private enum TroopsType
         {
@@ -42,7 +42,7 @@ namespace Callanor.CombatLogic
 
         public bool CanLevelUp()
         {
-            return Star < MAC_STAR;
+            return Star < MAX_STAR;
         }
 
         public bool LevelUp()
