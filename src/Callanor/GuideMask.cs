@@ -74,7 +74,7 @@ namespace Callanor
             var targetPos = RectTransformUtility.WorldToScreenPoint(Game.GameData.UICamera, target.position);
             // If the target point cannot be mapped onto this rect, the guide ends at once and the
             // action runs.
-            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, targetPos, Game.GameData.UICamera, out var posPos) == false)
+            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, targetPos, Game.GameData.UICamera, out var localPoint) == false)
             {
                 Close();
                 return;
@@ -83,11 +83,11 @@ namespace Callanor
             // Copy z first, then overwrite x and y with the target's pivot point in this mask's
             // local space.
             mTargetArea.anchoredPosition3D = target.anchoredPosition3D;
-            mTargetArea.anchoredPosition = posPos;
+            mTargetArea.anchoredPosition = localPoint;
             // sizeDelta equals the rect size only while mTargetArea's anchors coincide.
             mTargetArea.sizeDelta = target.rect.size;
 
-            mButton.anchoredPosition = posPos;
+            mButton.anchoredPosition = localPoint;
             mButton.sizeDelta = target.rect.size;
 
             mTargetArea.ForceUpdateRectTransforms();

@@ -51,11 +51,11 @@ namespace Callanor
             m_NetworkChannel = networkChannel;
 
             //默认处理网络消息的处理句柄
-            ProtoPacketHandler m_handler = new ProtoPacketHandler();
+            ProtoPacketHandler handler = new ProtoPacketHandler();
             // Received messages reach OnReceive only through this handler, so clearing OnReceive
             // silently drops them.
-            m_handler.OnReceivedPackage += OnReceivedPackage;
-            m_NetworkChannel.RegisterHandler(m_handler);
+            handler.OnReceivedPackage += OnReceivedPackage;
+            m_NetworkChannel.RegisterHandler(handler);
 
             //默认监听的网络事件
             Game.Event.Subscribe(NetworkClosedEventArgs.EventId, OnNetworkClosed);
@@ -113,16 +113,16 @@ namespace Callanor
             ProtoPacket protoPacket = packet as ProtoPacket;
             // The length covers the 2-byte number plus the body, not itself: a 10-byte body writes
             // 12.
-            byte[] bytes_packetType = BitConverter.GetBytes((protoPacket.ProtoData != null ? protoPacket.ProtoData.Length : 0) + 2);//num is packet's full size
+            byte[] bytes_packetLength = BitConverter.GetBytes((protoPacket.ProtoData != null ? protoPacket.ProtoData.Length : 0) + 2);//num is packet's full size
             // protoID is a short, so GetBytes gives 2 bytes and exactly 2 are written.
             byte[] bytes_protoID = BitConverter.GetBytes(protoPacket.ProtoID);//num is protoID in packet(16 bits short type)
             // Bytes are reversed on little-endian hosts so the wire order is always big-endian.
             if (BitConverter.IsLittleEndian)//判断是否是大小端
             {
-                Array.Reverse(bytes_packetType);
+                Array.Reverse(bytes_packetLength);
                 Array.Reverse(bytes_protoID);
             }
-            destination.Write(bytes_packetType, 0, 4);//4 bytes for Clientmessage_full_lenth
+            destination.Write(bytes_packetLength, 0, 4);//4 bytes for Clientmessage_full_lenth
             destination.Write(bytes_protoID, 0, 2);//2 bytes for ProtoID
             if (protoPacket.ProtoData != null && protoPacket.ProtoData.Length > 0)
             {

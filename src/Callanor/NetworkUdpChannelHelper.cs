@@ -79,37 +79,37 @@ namespace Callanor
 
         public bool Serialize<T>(T packet, Stream destination) where T : Packet
         {
-            ProtoPacket send = packet as ProtoPacket;
-            int dataLength = send.ProtoData != null ? send.ProtoData.Length : 0;
+            ProtoPacket protoPacket = packet as ProtoPacket;
+            int dataLength = protoPacket.ProtoData != null ? protoPacket.ProtoData.Length : 0;
             // The length covers the id and payload but not itself: a 10-byte payload is written as
             // 00 00 00 0C.
-            byte[] ba1 = BitConverter.GetBytes(dataLength + sizeof(Int16));
-            byte[] ba2 = BitConverter.GetBytes(send.ProtoID);
+            byte[] lengthBytes = BitConverter.GetBytes(dataLength + sizeof(Int16));
+            byte[] idBytes = BitConverter.GetBytes(protoPacket.ProtoID);
             // Reversed on little-endian hosts so both fields are sent big-endian on every
             // platform.
             if (BitConverter.IsLittleEndian)
             {
-                Array.Reverse(ba1);
-                Array.Reverse(ba2);
+                Array.Reverse(lengthBytes);
+                Array.Reverse(idBytes);
             }
-            destination.Write(ba1, 0, sizeof(Int32));
-            destination.Write(ba2, 0, sizeof(Int16));
-            if (send.ProtoData != null && send.ProtoData.Length > 0)
+            destination.Write(lengthBytes, 0, sizeof(Int32));
+            destination.Write(idBytes, 0, sizeof(Int16));
+            if (protoPacket.ProtoData != null && protoPacket.ProtoData.Length > 0)
             {
-                destination.Write(send.ProtoData, 0, send.ProtoData.Length);
+                destination.Write(protoPacket.ProtoData, 0, protoPacket.ProtoData.Length);
             }
             // The packet returns to the pool here, so a packet handed to Send must not be used
             // afterwards.
-            ReferencePool.Release(send);
+            ReferencePool.Release(protoPacket);
             return true;
         }
 
         public void SendMessage(Int16 protoID, byte[] data)
         {
-            ProtoPacket apply = ReferencePool.Acquire<ProtoPacket>();
-            apply.ProtoID = protoID;
-            apply.ProtoData = data;
-            m_NetworkChannel.Send(apply);
+            ProtoPacket packet = ReferencePool.Acquire<ProtoPacket>();
+            packet.ProtoID = protoID;
+            packet.ProtoData = data;
+            m_NetworkChannel.Send(packet);
         }
 
         public IPacketHeader DeserializePacketHeader(Stream source, out object customErrorData)
@@ -123,13 +123,13 @@ namespace Callanor
                 return packetHeader;
             }
 
-            byte[] ba1 = new byte[sizeof(Int32)];
-            source.Read(ba1, 0, ba1.Length);
+            byte[] lengthBytes = new byte[sizeof(Int32)];
+            source.Read(lengthBytes, 0, lengthBytes.Length);
             if (BitConverter.IsLittleEndian)
             {
-                Array.Reverse(ba1);
+                Array.Reverse(lengthBytes);
             }
-            Int32 len = BitConverter.ToInt32(ba1, 0);
+            Int32 len = BitConverter.ToInt32(lengthBytes, 0);
             // A negative length is rejected with null, after the unused header goes back to the
             // pool.
             if (len < 0)
@@ -144,13 +144,13 @@ namespace Callanor
         public Packet DeserializePacket(IPacketHeader packetHeader, Stream source, out object customErrorData)
         {
             customErrorData = null;
-            byte[] ba2 = new byte[sizeof(short)];
-            source.Read(ba2, 0, sizeof(short));
+            byte[] idBytes = new byte[sizeof(short)];
+            source.Read(idBytes, 0, sizeof(short));
             if (BitConverter.IsLittleEndian)
             {
-                Array.Reverse(ba2);
+                Array.Reverse(idBytes);
             }
-            short id = BitConverter.ToInt16(ba2, 0);
+            short id = BitConverter.ToInt16(idBytes, 0);
             // The payload is everything left in the stream after the id.
             int dataLen = (int)(source.Length - source.Position);
             byte[] data = new byte[dataLen];
@@ -164,7 +164,6 @@ namespace Callanor
         private void OnNetworkConnected(object sender, GameEventArgs e)
         {
             NetworkConnectedEventArgs ne = (NetworkConnectedEventArgs)e;
-            var channel = ne.NetworkChannel;
         }
 
         private void OnNetworkClosed(object sender, GameEventArgs e)
@@ -200,7 +199,6 @@ namespace Callanor
         private void OnNetworkCustomError(object sender, GameEventArgs e)
         {
             NetworkCustomErrorEventArgs ne = (NetworkCustomErrorEventArgs)e;
-            var channel = ne.NetworkChannel;
         }
     }
 }

@@ -126,10 +126,10 @@ namespace Callanor
         /// </summary>
         public static void LoadSpriteFromAtlas(string assetName, object image, int priority = 10000)
         {
-            int index = assetName.LastIndexOf('/');
-            string atlasName = Utility.Text.Format("{0}{1}", assetName.Substring(0, index), ".spriteatlas");
-            int index1 = assetName.LastIndexOf('.');
-            string spriteName = (index1 == -1 || index1 < index) ? assetName.Substring(index + 1) : assetName.Substring(index + 1, index1 - index - 1);
+            int slashIndex = assetName.LastIndexOf('/');
+            string atlasName = Utility.Text.Format("{0}{1}", assetName.Substring(0, slashIndex), ".spriteatlas");
+            int dotIndex = assetName.LastIndexOf('.');
+            string spriteName = (dotIndex == -1 || dotIndex < slashIndex) ? assetName.Substring(slashIndex + 1) : assetName.Substring(slashIndex + 1, dotIndex - slashIndex - 1);
 
             string path = AssetUtility.GetUIImagePath(atlasName);
             Game.Resource.LoadAsset(path, typeof(SpriteAtlas), priority, new LoadAssetCallbacks
